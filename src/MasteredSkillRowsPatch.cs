@@ -14,7 +14,7 @@ namespace SkillMastery
 
         [HarmonyPostfix]
         [HarmonyPriority(Priority.Last)]
-        private static void ApplyGoldenStyle(Player player, List<GameObject> ___m_elements)
+        private static void ApplyPlatinumStyle(Player player, List<GameObject> ___m_elements)
         {
             if (player == null || ___m_elements == null)
                 return;
@@ -102,19 +102,19 @@ namespace SkillMastery
             _captured = true;
         }
 
-        internal void Apply(bool mastered, Color gold)
+        internal void Apply(bool mastered, Color platinum)
         {
             if (!_captured)
                 return;
 
             if (_nameText != null)
-                _nameText.color = mastered ? gold : _nameColor;
+                _nameText.color = mastered ? platinum : _nameColor;
 
             if (_levelText != null)
-                _levelText.color = mastered ? gold : _levelColor;
+                _levelText.color = mastered ? platinum : _levelColor;
 
             if (_bonusText != null)
-                _bonusText.color = mastered ? gold : _bonusColor;
+                _bonusText.color = mastered ? platinum : _bonusColor;
         }
 
         private static TMP_Text FindText(Transform row, string childName)
