@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using BepInEx;
 using HarmonyLib;
 
@@ -55,11 +56,11 @@ namespace SkillMastery
         /// </summary>
         [HarmonyPriority(Priority.First)]
         [HarmonyPrefix]
-        private static void CaptureMasteredSkills(Skills __instance, out System.Collections.Generic.List<SkillSnapshot> __state)
+        private static void CaptureMasteredSkills(Skills __instance, out List<SkillSnapshot> __state)
         {
             // The list is always created, so when nothing is at the top level the postfix receives
             // an empty list and changes nothing.
-            __state = new System.Collections.Generic.List<SkillSnapshot>();
+            __state = new List<SkillSnapshot>();
 
             var list = __instance.GetSkillList();
             for (var i = 0; i < list.Count; i++)
@@ -83,7 +84,7 @@ namespace SkillMastery
         /// </summary>
         [HarmonyPriority(Priority.Last)]
         [HarmonyPostfix]
-        private static void RestoreMasteredSkills(System.Collections.Generic.List<SkillSnapshot> __state)
+        private static void RestoreMasteredSkills(List<SkillSnapshot> __state)
         {
             if (__state == null)
                 return;
