@@ -29,8 +29,7 @@ namespace SkillMastery
                 if (row == null)
                     continue;
 
-                var mastered = SkillMasteryPlugin.IsMastered(skills[i]);
-                StyleRow(row, mastered);
+                StyleRow(row, SkillMasteryPlugin.IsMastered(skills[i]));
             }
         }
 
