@@ -6,7 +6,6 @@ namespace HarmonyLib
     {
         public static void UnpatchSelf(this Harmony harmony)
         {
-            // Only the patches owned by this instance's id go; others on the same methods stay.
             harmony.UnpatchAll(harmony.Id);
         }
     }
